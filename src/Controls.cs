@@ -396,7 +396,7 @@ public class Controls : MonoBehaviour
 		GUILayout.BeginArea(ultRect);
 		{
 			GUILayout.FlexibleSpace();
-			if (GameBehaviour.Instance.PlayerShip.ShieldUltimateStatus != UltimateStatusEnum.InActive)
+			if (GameBehaviour.Instance.PlayerShip.ShieldUltimateStatus != UltimateStatusEnum.None)
 			{
 				GUI.enabled = (GameBehaviour.Instance.PlayerShip.ShieldUltimateStatus == UltimateStatusEnum.Ready);
 				if (GUI.enabled && blinkUlt)
@@ -428,7 +428,7 @@ public class Controls : MonoBehaviour
 				}
 				GUILayout.FlexibleSpace();
 			}
-			if (GameBehaviour.Instance.PlayerShip.EMPUltimateStatus != UltimateStatusEnum.InActive)
+			if (GameBehaviour.Instance.PlayerShip.EMPUltimateStatus != UltimateStatusEnum.None)
 			{
 				GUI.enabled = (GameBehaviour.Instance.PlayerShip.EMPUltimateStatus == UltimateStatusEnum.Ready);
 				if (GUI.enabled && blinkUlt)

@@ -299,7 +299,7 @@ public class GameGUI : MonoBehaviour
 				GUI.DrawTexture(new Rect(x, ship.ScreenPos.y - shipPanelSize/(3.22f * 1), shipPanelSize, (shipPanelSize/(1.61f * 1))), shipIconNone);
 			}
 			
-			if (ship.Stuff.ShipClass != ShipClassEnum.NONE)
+			if (ship.Stuff.ShipClass != ShipClassEnum.None)
 			{
 				Rect classRect = new Rect(x, ship.ScreenPos.y - shipPanelSize * .9f, shipPanelSize, shipPanelSize * .25f);
 				

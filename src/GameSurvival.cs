@@ -25,7 +25,7 @@ public class GameSurvival : LevelClass
         currentMarkerIndex = 1;
         var timeSpeed = 1f;
         var wave = 0f;
-        while (GameBehaviour.Instance.GameStatus == GameBehaviour.GameStatusEnum.Process)
+        while (GameBehaviour.Instance.GameStatus == GameBehaviour.GameStatusEnum.Play)
         {
             // Read each wave, so a change of the player's ship class is picked up on the next
             // wave.
@@ -105,7 +105,7 @@ public class GameSurvival : LevelClass
         if (mobClass >= 4)
             classMas = new[] { 6, 7, 11 };
 
-        var shipBot = AddNewMob(useWeapon: true, ids: classMas);
+        var shipBot = AddNewMob(warpToPlayer: true, ids: classMas);
         float mod = 1;
 
         // A bot drawn from a lower class than requested is scaled up by 1.5; one from a higher
@@ -159,7 +159,7 @@ public class GameSurvival : LevelClass
     {
         base.FixedUpdate();
         var gs = GameBehaviour.Instance.GameStatus;
-        if (gs != GameBehaviour.GameStatusEnum.Process) return;
+        if (gs != GameBehaviour.GameStatusEnum.Play) return;
 
         foreach (var mob in mobs)
         {

@@ -63,7 +63,7 @@ public class Level16 : LevelClass {
 	}
 
 	private IEnumerator GameTick() {
-		while (GameBehaviour.Instance.GameStatus == GameBehaviour.GameState.Started) {
+		while (GameBehaviour.Instance.GameStatus == GameBehaviour.GameStatusEnum.Play) {
 			// The tick rate follows the frame rate: at 60 FPS the wait is 1/30 s, and at 30 FPS or
 			// lower the clamp holds it at 2 s.
 			float waitTime = 1.0f / Mathf.Clamp (FPS.fpsRate - 30.0f, 0.5f, 100.0f);

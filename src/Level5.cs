@@ -47,7 +47,7 @@ public class Level5 : LevelClass {
 	}
 
 	private IEnumerator GameTick() {
-		while (GameBehaviour.Instance.GameStatus == GameBehaviour.GameState.Started) {
+		while (GameBehaviour.Instance.GameStatus == GameBehaviour.GameStatusEnum.Play) {
 			// The clamp has a minimum of 1, so the wait is never longer than 1 s.
 			float waitTime = 1.0f / Mathf.Clamp (FPS.fpsRate - 30.0f, 1.0f, 100.0f);
 			foreach (Mob m in mobs.ToArray()) {

@@ -60,7 +60,7 @@ public abstract class LevelClass : MonoBehaviour
 	
 	void OnGUI()
 	{
-		if (cinematicEffect && GameBehaviour.Instance.GameStatus == GameStatusEnum.InGame)
+		if (cinematicEffect && GameBehaviour.Instance.GameStatus == GameBehaviour.GameStatusEnum.Play)
 		{
 			GUI.DrawTexture(new Rect(0,0,Screen.width, frameSize), blackPixel);
 			// The full-screen fade is drawn between the two letterbox bars, using its alpha.
@@ -183,9 +183,9 @@ public abstract class LevelClass : MonoBehaviour
 		player.MaxArmor = player.Armor;
 		player.MaxShield = player.Shield;
 		// An ultimate unlocked in the mission config starts disabled until the script enables it;
-		// otherwise it is marked completed.
-		player.EMPUltimateStatus = mission.Config.UltimateEMP ? UltimateStatusEnum.Disabled : UltimateStatusEnum.Completed;
-		player.ShieldUltimateStatus = mission.Config.UltimateShield ? UltimateStatusEnum.Disabled : UltimateStatusEnum.Completed;
+		// otherwise it is marked None, not available.
+		player.EMPUltimateStatus = mission.Config.UltimateEMP ? UltimateStatusEnum.Disabled : UltimateStatusEnum.None;
+		player.ShieldUltimateStatus = mission.Config.UltimateShield ? UltimateStatusEnum.Disabled : UltimateStatusEnum.None;
 		GameBehaviour.Instance.PlayerShip = player;
 		Controls.instance.target = shipGO;
 		Controls.instance.GUIEnabled(true);

@@ -181,7 +181,7 @@ public class Ship : MonoBehaviour
             StopFire();
         }
 
-        if (GameBehaviour.Instance.GameStatus != GameStatusEnum.Fight)
+        if (GameBehaviour.Instance.GameStatus != GameBehaviour.GameStatusEnum.Play)
             return;
 
         ShieldRegen();

@@ -147,7 +147,7 @@ public class ShipMy : Ship
         if (ShieldUltimateStatus == UltimateStatusEnum.Activated)
             return;
 
-        if (GameBehaviour.Instance.GameStatus != GameStatusEnum.GP)
+        if (GameBehaviour.Instance.GameStatus != GameBehaviour.GameStatusEnum.Play)
             return;
 
         if (CurrentWeapon.Type == WeaponTypeEnum.Missile)

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+// A fresh start of the program for each test: the engine, the game's statics and a save folder of its own.
+public abstract class GameTest : IDisposable
+{
+    protected readonly List<string> Output = new List<string>();
+    protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        EngineHost.Reset();
+        ResetStatics();
+        EngineHost.Output = Output.Add;
+        EngineHost.SceneBuilder = Scenes.Build;
+    }
+
+    // As if the program started again: every static of the game back to its value at the first start.
+    static readonly Dictionary<FieldInfo, object> initial = typeof(GameBehaviour).Assembly.GetTypes()
+        .Where(t => !t.IsGenericTypeDefinition)
+        .SelectMany(t => { System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle); return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic); })
+        .Where(f => !f.IsLiteral && !f.IsInitOnly)
+        .ToDictionary(f => f, f => f.GetValue(null));
+
+    protected static void ResetStatics()
+    {
+        foreach (var pair in initial) pair.Key.SetValue(null, pair.Value);
+    }
+
+    protected void Start(string scene = "main")
+    {
+        EngineHost.LoadScene(scene);
+        EngineHost.RunFrame();
+    }
+
+    protected void Click(string text)
+    {
+        EngineHost.Click(text);
+        EngineHost.RunFrame();
+        Assert.DoesNotContain(Output, l => l.StartsWith("nothing to click"));
+    }
+
+    protected void Key(KeyCode key)
+    {
+        EngineHost.Key(key);
+        EngineHost.RunFrame();
+        EngineHost.RunFrame();
+    }
+
+    protected GUIRecord Drawn(string text) { return EngineHost.Drawn.FirstOrDefault(r => r.Text == text); }
+
+    protected void NoErrors() { Assert.DoesNotContain(Output, l => l.StartsWith("exception:") || l.StartsWith("error:")); }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        EngineHost.Output = Console.WriteLine;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+        if (Directory.Exists(DataDir)) Directory.Delete(DataDir, true);
+    }
+}
