@@ -55,7 +55,7 @@ namespace UnityEngine
         }
 
         public static void Quit() { QuitRequested = true; }
-        public static void Click(string text) { GUIDriver.PendingClick = text; }
+        public static void Click(string text) { GUIDriver.PendingClick = text.Trim('[', ']'); }
         public static void Key(KeyCode key) { Input.Press(key); releaseNext.Add(key); }
         public static void Hold(KeyCode key) { Input.Press(key); }
         public static void Release(KeyCode key) { Input.Lift(key); }

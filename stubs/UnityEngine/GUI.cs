@@ -290,12 +290,12 @@ internal static class GUIDriver
     internal static bool Ctl(string k, Rect r, GUIContent c, GUIStyle s, bool btn, bool on = false)
     {
         var t = Event.current.type;
-        string x = c.text, id = string.IsNullOrEmpty(x) ? s.name : x;
+        string x = c.text, id = !string.IsNullOrEmpty(x) ? x : s.normal.background != null ? s.normal.background.name : s.name;
         bool hit = btn && t == EventType.MouseUp && GUI.enabled && PendingClick != null && PendingClick == id;
         if (hit) PendingClick = null;
         if (t == EventType.Repaint)
         {
-            string d = c.image != null ? c.image.name : !string.IsNullOrEmpty(x) ? x : x != null || btn ? "[" + s.name + "]" : null;
+            string d = c.image != null ? c.image.name : !string.IsNullOrEmpty(x) ? x : x != null || btn ? "[" + id + "]" : null;
             if (d != null)
                 cur.Add(new GUIRecord { Kind = k, Text = d, Rect = new Rect(r.x + ox, r.y + oy, r.width, r.height), Enabled = GUI.enabled, On = on });
         }
