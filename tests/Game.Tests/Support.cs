@@ -55,6 +55,32 @@ public abstract class GameTest : IDisposable
         EngineHost.RunFrame();
     }
 
+    // Opens a mission the way a player does: campaign, its chapter, the mission, Next on the briefing and the loadout.
+    protected void PlayFromCampaign(int mission)
+    {
+        if (PlayerPrefsFile.GetInt("progress", 0) < mission - 1) PlayerPrefsFile.SetInt("progress", mission - 1);
+        Start();
+        Click("Campaign");
+        EngineHost.RunFrame();
+        Click(L._("chapter", (mission - 1) / 4 + 1));
+        Click(mission + ". " + L._("mission_title_" + mission));
+        EngineHost.RunFrame();
+        Click("Next");
+        Click("Next");
+        RunUntil(() => Application.loadedLevelName == "game", 1);
+        EngineHost.RunFrame();
+    }
+
+    protected bool RunUntil(Func<bool> condition, float seconds)
+    {
+        for (int frame = 0; frame < seconds * 60; frame++)
+        {
+            if (condition()) return true;
+            EngineHost.RunFrame();
+        }
+        return condition();
+    }
+
     protected GUIRecord Drawn(string text) { return EngineHost.Drawn.FirstOrDefault(r => r.Text == text); }
 
     protected void NoErrors() { Assert.DoesNotContain(Output, l => l.StartsWith("exception:") || l.StartsWith("error:")); }
