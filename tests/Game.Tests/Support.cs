@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
         ResetStatics();
         EngineHost.Output = Output.Add;
         EngineHost.SceneBuilder = Scenes.Build;
+        UnityEngine.Random.seed = 1;
     }
 
     // As if the program started again: every static of the game back to its value at the first start.
@@ -79,6 +80,47 @@ public abstract class GameTest : IDisposable
             EngineHost.RunFrame();
         }
         return condition();
+    }
+
+    // Plays as a person would from what the screen shows: fire held, a lit ultimate button or the
+    // recommended weapon touched, and the joystick turning the view toward the nearest marked ship,
+    // enemies first, until one sits in the lock square.
+    protected bool Fly(Func<bool> until, float seconds)
+    {
+        EngineHost.Hold(KeyCode.Space);
+        var pad = new Vector2(146, 146);
+        bool steering = false;
+        for (float t = 0; t < seconds; t += 0.25f)
+        {
+            if (until()) return true;
+            var drawn = EngineHost.Drawn;
+            var boxes = drawn.Where(r => r.Text == "[weaponButton]" || r.Text == "[recommendetWeapon]").ToArray();
+            var press = drawn.FirstOrDefault(r => (r.Text == "uber_shields" || r.Text == "uber_bomb") && r.Enabled)
+                ?? boxes.FirstOrDefault(r => r.Text == "[recommendetWeapon]" && r.Enabled && r.Rect.height < boxes.Max(b => b.Rect.height));
+            var marks = drawn.Where(r => r.Text == "target_enemy").ToArray();
+            if (marks.Length == 0) marks = drawn.Where(r => r.Text == "target_neitral").ToArray();
+            var nearest = marks.Select(r => r.Rect.center - new Vector2(Screen.width / 2, Screen.height / 2)).OrderBy(d => d.magnitude).FirstOrDefault();
+            if (steering && (press != null || marks.Length == 0 || Mathf.Max(Mathf.Abs(nearest.x), Mathf.Abs(nearest.y)) < Screen.height * 0.12f))
+            {
+                EngineHost.Lift();
+                EngineHost.RunFrame();
+                steering = false;
+            }
+            if (press != null)
+            {
+                EngineHost.Touch(press.Rect.center.x, Screen.height - press.Rect.center.y);
+                EngineHost.RunFrame();
+                EngineHost.Lift();
+            }
+            else if (marks.Length > 0 && Mathf.Max(Mathf.Abs(nearest.x), Mathf.Abs(nearest.y)) >= Screen.height * 0.12f)
+            {
+                if (!steering) { EngineHost.Touch(pad.x, pad.y); EngineHost.RunFrame(); steering = true; }
+                var d = nearest.normalized * 100;
+                EngineHost.Touch(pad.x + d.x, pad.y - d.y);
+            }
+            EngineHost.RunSeconds(0.25f);
+        }
+        return until();
     }
 
     protected GUIRecord Drawn(string text) { return EngineHost.Drawn.FirstOrDefault(r => r.Text == text); }
