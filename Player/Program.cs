@@ -27,7 +27,7 @@ public static class Program
         switch (command)
         {
             case "wait": EngineHost.RunSeconds(float.Parse(arg, CultureInfo.InvariantCulture)); break;
-            case "click": EngineHost.Click(arg); EngineHost.RunFrame(); break;
+            case "click": EngineHost.Click(arg); EngineHost.RunFrame(); EngineHost.RunFrame(); break;
             case "key": EngineHost.Key(Key(arg)); EngineHost.RunFrame(); EngineHost.RunFrame(); break;
             case "hold": EngineHost.Hold(Key(arg)); EngineHost.RunFrame(); break;
             case "release": EngineHost.Release(Key(arg)); EngineHost.RunFrame(); break;
