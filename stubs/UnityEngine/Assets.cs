@@ -25,7 +25,6 @@ namespace UnityEngine
             }
             return Placeholder(path, systemTypeInstance ?? typeof(GameObject));
         }
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
         public static Object[] LoadAll(string path) { return LoadAll(path, null); }
         public static Object[] LoadAll(string path, Type systemTypeInstance)
@@ -178,7 +177,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public Vector2 mainTextureScale = Vector2.one;
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-        public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out var v) ? v : 0; }
         public void SetTextureOffset(string propertyName, Vector2 offset) { }
     }
 
@@ -194,10 +192,9 @@ namespace UnityEngine
         float playingUntil = -1;
         public bool isPlaying { get { return playingUntil >= 0 && (loop || Time.realtimeSinceStartup < playingUntil); } }
         public int oneShots { get; private set; }
-        public AudioClip lastOneShot { get; private set; }
         public void Play() { playingUntil = clip == null ? -1 : Time.realtimeSinceStartup + clip.length; }
         public void Stop() { playingUntil = -1; }
-        public void PlayOneShot(AudioClip clip) { oneShots++; lastOneShot = clip; }
+        public void PlayOneShot(AudioClip clip) { oneShots++; }
     }
 
     public class Camera : Behaviour

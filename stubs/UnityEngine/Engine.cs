@@ -228,9 +228,7 @@ namespace UnityEngine
         internal static void Send(MonoBehaviour mb, string message)
         {
             var m = FindMethod(mb.GetType(), message);
-            if (m == null) return;
-            var result = Call(mb, m, null);
-            if (result is IEnumerator routine) StartCoroutine(mb, routine, null);
+            if (m != null) Call(mb, m, null);
         }
 
         internal static object Call(object target, MethodInfo m, object[] args)
@@ -240,51 +238,37 @@ namespace UnityEngine
             return null;
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { owner = owner, methodName = methodName };
-            c.stack.Push(routine);
+            var c = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(c);
             Step(c);
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which)
-        {
-            foreach (var c in coroutines.Where(c => c.owner == owner && which(c)).ToArray()) { c.done = true; coroutines.Remove(c); }
-        }
+        internal static void StopCoroutines(MonoBehaviour owner) { coroutines.RemoveAll(c => c.owner == owner); }
 
         static void StepCoroutines()
         {
             foreach (var c in coroutines.ToArray())
             {
-                if (c.done || Object.IsNull(c.owner) || !c.owner.go.activeInHierarchy) { coroutines.Remove(c); continue; }
-                if (c.lastStep == Time.frameCount || c.resumeAt > Time.time || (c.waitFor != null && !c.waitFor.done)) continue;
+                if (!coroutines.Contains(c)) continue;
+                if (Object.IsNull(c.owner) || !c.owner.go.activeInHierarchy) { coroutines.Remove(c); continue; }
+                if (c.lastStep == Time.frameCount || c.resumeAt > Time.time) continue;
                 Step(c);
             }
         }
 
+        // Runs a coroutine to its next yield: a WaitForSeconds resumes it after that much scaled time, anything else next frame.
         static void Step(Coroutine c)
         {
             c.lastStep = Time.frameCount;
-            c.waitFor = null;
             c.resumeAt = 0;
-            while (c.stack.Count > 0)
-            {
-                var top = c.stack.Peek();
-                bool moved;
-                try { moved = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); break; }
-                if (c.done) return;
-                if (!moved) { c.stack.Pop(); continue; }
-                var current = top.Current;
-                if (current is IEnumerator nested) { c.stack.Push(nested); continue; }
-                if (current is WaitForSeconds wait) c.resumeAt = Time.time + wait.seconds;
-                else if (current is Coroutine other) c.waitFor = other;
-                return;
-            }
-            c.done = true;
-            coroutines.Remove(c);
+            bool moved;
+            try { moved = c.routine.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); moved = false; }
+            if (!moved) coroutines.Remove(c);
+            else if (c.routine.Current is WaitForSeconds wait) c.resumeAt = Time.time + wait.seconds;
         }
     }
 
@@ -307,14 +291,12 @@ namespace UnityEngine
     }
 
     public enum KeyCode { None, Space, Return, Escape, F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
         public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
     }
 
     public static class Input
@@ -330,7 +312,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetButton(string buttonName) { return buttonName == "Jump" && GetKey(KeyCode.Space); }
         public static Touch[] touches { get { return touch == null ? new Touch[0] : new[] { touch.Value }; } }
-        public static int touchCount { get { return touches.Length; } }
 
         internal static void Press(KeyCode key) { queued.Add(new KeyValuePair<KeyCode, bool>(key, true)); }
         internal static void Lift(KeyCode key) { queued.Add(new KeyValuePair<KeyCode, bool>(key, false)); }
@@ -351,11 +332,11 @@ namespace UnityEngine
             {
                 var to = touchTo.Value;
                 touch = touch == null
-                    ? new Touch { fingerId = 0, position = to, phase = TouchPhase.Began }
-                    : new Touch { fingerId = 0, position = to, deltaPosition = to - touch.Value.position, phase = TouchPhase.Moved };
+                    ? new Touch { fingerId = 0, position = to }
+                    : new Touch { fingerId = 0, position = to, deltaPosition = to - touch.Value.position };
                 touchTo = null;
             }
-            else if (touch != null) touch = new Touch { fingerId = 0, position = touch.Value.position, phase = TouchPhase.Stationary };
+            else if (touch != null) touch = new Touch { fingerId = 0, position = touch.Value.position };
         }
     }
 
@@ -364,7 +345,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1 : 0; } }
     }
 
     public static class Application

@@ -28,9 +28,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             if (IsNull(original)) throw new ArgumentException("The thing you want to instantiate is null.");
-            if (original is Component c) return Clone(c.gameObject).GetComponents<Component>()[c.gameObject.components.IndexOf(c)];
-            if (original is GameObject go) return Clone(go);
-            return original;
+            return Clone((GameObject)original);
         }
 
         static GameObject Clone(GameObject original)
@@ -109,7 +107,6 @@ namespace UnityEngine
         }
 
         public GameObject gameObject { get { return this; } }
-        public bool activeSelf { get { return activeSelfValue; } }
         public bool activeInHierarchy { get { return activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         public void SetActive(bool value)
         {
@@ -183,9 +180,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
 
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
         public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return go.GetComponentInChildren<T>(); }
@@ -218,15 +213,10 @@ namespace UnityEngine
     {
         internal bool awakened, started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = EngineHost.FindMethod(GetType(), methodName);
-            return EngineHost.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
-        }
-        public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, c => c.methodName == methodName); }
-        public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, c => c.stack.Contains(routine)); }
-        public void StopAllCoroutines() { EngineHost.StopCoroutines(this, c => true); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
+        // As in Unity, a name stops only the coroutines started by that name, and the game starts none so.
+        public void StopCoroutine(string methodName) { }
+        public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
     }
 
     public class YieldInstruction { }
@@ -238,12 +228,9 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal string methodName;
+        internal IEnumerator routine;
         internal float resumeAt;
-        internal Coroutine waitFor;
         internal int lastStep;
-        internal bool done;
     }
 
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
@@ -278,8 +265,6 @@ namespace UnityEngine
             }
         }
         public Transform root { get { return parentT == null ? this : parentT.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
         public Transform Find(string name)
         {
@@ -307,7 +292,6 @@ namespace UnityEngine
         {
             get { var p = parentT == null ? Vector3.one : parentT.lossyScale; return new Vector3(p.x * localScale.x, p.y * localScale.y, p.z * localScale.z); }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 up { get { return rotation * Vector3.up; } }
@@ -335,6 +319,5 @@ namespace UnityEngine
         public void LookAt(Transform target) { LookAt(target.position); }
         public void Rotate(float xAngle, float yAngle, float zAngle) { localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle); }
         public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation; }
-        public void Translate(Vector3 translation) { position += rotation * translation; }
     }
 }
