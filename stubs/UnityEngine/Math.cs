@@ -42,16 +42,13 @@ namespace UnityEngine
         public static Vector3 forward => new(0, 0, 1);
         public static Vector3 back => new(0, 0, -1);
         public static Vector3 up => new(0, 1, 0);
-        public static Vector3 down => new(0, -1, 0);
         public static Vector3 right => new(1, 0, 0);
-        public static Vector3 left => new(-1, 0, 0);
         public float sqrMagnitude => Dot(this, this);
         public float magnitude => MathF.Sqrt(sqrMagnitude);
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
         public void Normalize() => this = normalized;
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        public static Vector3 Scale(Vector3 a, Vector3 b) => new(a.x * b.x, a.y * b.y, a.z * b.z);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         // Turns the direction by t of the angle between a and b, and blends the lengths.
@@ -161,15 +158,9 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
-        public static float Max(float a, float b) => a > b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
-        public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int i) => Math.Abs(i);
         public static float Sin(float f) => MathF.Sin(f);
-        public static float Cos(float f) => MathF.Cos(f);
         public static float Asin(float f) => MathF.Asin(f);
         public static float Atan(float f) => MathF.Atan(f);
-        public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static float Sqrt(float f) => MathF.Sqrt(f);
         public static float Tan(float f) => MathF.Tan(f);
         public static int RoundToInt(float f) => (int)MathF.Round(f);
@@ -195,8 +186,6 @@ namespace UnityEngine
             for (int j = 0; j < 4; j++) { r[0, j] = c[j].x; r[1, j] = c[j].y; r[2, j] = c[j].z; }
             return r;
         }
-        public Vector3 MultiplyPoint3x4(Vector3 p) => new(Row(0, p), Row(1, p), Row(2, p));
-        float Row(int i, Vector3 p) => this[i, 0] * p.x + this[i, 1] * p.y + this[i, 2] * p.z + this[i, 3];
     }
 
     public struct Rect
@@ -225,8 +214,6 @@ namespace UnityEngine
         public static Color blue => new(0, 0, 1);
         public static Color yellow => new(1, 0.92156863f, 0.015686275f);
         public static Color gray => new(.5f, .5f, .5f);
-        public static Color grey => gray;
-        public static Color clear => new(0, 0, 0, 0);
         public static Color operator *(Color c, float d) => new(c.r * d, c.g * d, c.b * d, c.a * d);
         public static Color operator *(float d, Color c) => c * d;
         public override string ToString() => Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");

@@ -100,7 +100,7 @@ public abstract class GameTest : IDisposable
             var marks = drawn.Where(r => r.Text == "target_enemy").ToArray();
             if (marks.Length == 0) marks = drawn.Where(r => r.Text == "target_neitral").ToArray();
             var nearest = marks.Select(r => r.Rect.center - new Vector2(Screen.width / 2, Screen.height / 2)).OrderBy(d => d.magnitude).FirstOrDefault();
-            if (steering && (press != null || marks.Length == 0 || Mathf.Max(Mathf.Abs(nearest.x), Mathf.Abs(nearest.y)) < Screen.height * 0.12f))
+            if (steering && (press != null || marks.Length == 0 || Math.Max(Math.Abs(nearest.x), Math.Abs(nearest.y)) < Screen.height * 0.12f))
             {
                 EngineHost.Lift();
                 EngineHost.RunFrame();
@@ -112,7 +112,7 @@ public abstract class GameTest : IDisposable
                 EngineHost.RunFrame();
                 EngineHost.Lift();
             }
-            else if (marks.Length > 0 && Mathf.Max(Mathf.Abs(nearest.x), Mathf.Abs(nearest.y)) >= Screen.height * 0.12f)
+            else if (marks.Length > 0 && Math.Max(Math.Abs(nearest.x), Math.Abs(nearest.y)) >= Screen.height * 0.12f)
             {
                 if (!steering) { EngineHost.Touch(pad.x, pad.y); EngineHost.RunFrame(); steering = true; }
                 var d = nearest.normalized * 100;
