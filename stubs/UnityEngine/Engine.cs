@@ -38,6 +38,7 @@ namespace UnityEngine
             Time.timeScale = 1;
             Time.time = Time.timeSinceLevelLoad = Time.realtimeSinceStartup = 0;
             Time.frameCount = 0;
+            fixedAccumulator = 0;
             Input.Clear();
             releaseNext.Clear();
             GUIDriver.PendingClick = null;
@@ -161,20 +162,14 @@ namespace UnityEngine
             if (mb == null || mb.awakened) return;
             mb.awakened = true;
             Send(mb, "Awake");
-            if (mb.enabled && !mb.destroyed) Send(mb, "OnEnable");
         }
 
+        // Activating wakes what never woke; deactivating stops the coroutines.
         internal static void ActiveChanged(GameObject go, bool active)
         {
             foreach (var c in go.GetComponentsInChildren<MonoBehaviour>(true))
-            {
-                if (active) { if (c.awakened) { if (c.enabled) Send(c, "OnEnable"); } else Awaken(c); }
-                else
-                {
-                    coroutines.RemoveAll(co => co.owner == c);
-                    if (c.awakened && c.enabled) Send(c, "OnDisable");
-                }
-            }
+                if (!active) StopCoroutines(c);
+                else if (c.gameObject.activeInHierarchy) Awaken(c);
         }
 
         internal static void QueueDestroy(Object obj, float delay)

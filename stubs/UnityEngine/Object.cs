@@ -61,17 +61,19 @@ namespace UnityEngine
 
         static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
         {
+            // The game's classes keep their public fields, the engine's components all their state.
             for (var t = src.GetType(); t != typeof(Component); t = t.BaseType)
-                if (t != typeof(MonoBehaviour))
+            {
+                if (t == typeof(MonoBehaviour)) continue;
+                bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool engine = t.Assembly == typeof(Object).Assembly;
-                    if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (!engine && !f.IsPublic || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     var v = f.GetValue(src);
                     if (v is Object o && map.TryGetValue(o, out var mapped)) v = mapped;
                     f.SetValue(dst, v);
                 }
+            }
         }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -196,17 +198,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool enabledValue = true;
-        public bool enabled
-        {
-            get { return enabledValue; }
-            set
-            {
-                if (enabledValue == value) return;
-                enabledValue = value;
-                if (this is MonoBehaviour mb && mb.awakened && go.activeInHierarchy) EngineHost.Send(mb, value ? "OnEnable" : "OnDisable");
-            }
-        }
+        public bool enabled { get; set; } = true;
     }
 
     public class MonoBehaviour : Behaviour
@@ -234,7 +226,6 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 
     public sealed class Transform : Component, IEnumerable
     {
