@@ -185,10 +185,13 @@ namespace UnityEngine
             {
                 var c = (Component)obj;
                 if (c is Transform) { DestroyNow(c.gameObject); return; }
-                if (c is MonoBehaviour mb && mb.awakened) Send(mb, "OnDestroy");
+                if (c is MonoBehaviour mb)
+                {
+                    if (mb.awakened) Send(mb, "OnDestroy");
+                    StopCoroutines(mb);
+                }
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
-                coroutines.RemoveAll(co => co.owner == c);
                 return;
             }
             foreach (var child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
@@ -226,11 +229,10 @@ namespace UnityEngine
             if (m != null) Call(mb, m, null);
         }
 
-        internal static object Call(object target, MethodInfo m, object[] args)
+        internal static void Call(object target, MethodInfo m, object[] args)
         {
-            try { return m.Invoke(target, args); }
+            try { m.Invoke(target, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-            return null;
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

@@ -42,19 +42,14 @@ public abstract class GameTest : IDisposable
         EngineHost.RunFrame();
     }
 
+    // Typed as at the start's prompt.
     protected void Click(string text)
     {
-        EngineHost.Click(text);
-        EngineHost.RunFrame();
+        Program.Run("click " + text);
         Assert.DoesNotContain(Output, l => l.StartsWith("nothing to click"));
     }
 
-    protected void Key(KeyCode key)
-    {
-        EngineHost.Key(key);
-        EngineHost.RunFrame();
-        EngineHost.RunFrame();
-    }
+    protected void Key(KeyCode key) { Program.Run("key " + key); }
 
     // Opens a mission the way a player does: campaign, its chapter, the mission, Next on the briefing and the loadout.
     protected void PlayFromCampaign(int mission)
@@ -100,7 +95,8 @@ public abstract class GameTest : IDisposable
             var marks = drawn.Where(r => r.Text == "target_enemy").ToArray();
             if (marks.Length == 0) marks = drawn.Where(r => r.Text == "target_neitral").ToArray();
             var nearest = marks.Select(r => r.Rect.center - new Vector2(Screen.width / 2, Screen.height / 2)).OrderBy(d => d.magnitude).FirstOrDefault();
-            if (steering && (press != null || marks.Length == 0 || Math.Max(Math.Abs(nearest.x), Math.Abs(nearest.y)) < Screen.height * 0.12f))
+            bool locked = Math.Max(Math.Abs(nearest.x), Math.Abs(nearest.y)) < Screen.height * 0.12f;
+            if (steering && (press != null || marks.Length == 0 || locked))
             {
                 EngineHost.Lift();
                 EngineHost.RunFrame();
@@ -112,7 +108,7 @@ public abstract class GameTest : IDisposable
                 EngineHost.RunFrame();
                 EngineHost.Lift();
             }
-            else if (marks.Length > 0 && Math.Max(Math.Abs(nearest.x), Math.Abs(nearest.y)) >= Screen.height * 0.12f)
+            else if (marks.Length > 0 && !locked)
             {
                 if (!steering) { EngineHost.Touch(pad.x, pad.y); EngineHost.RunFrame(); steering = true; }
                 var d = nearest.normalized * 100;
