@@ -33,10 +33,10 @@ public static class Program
             case "release": EngineHost.Release(Key(arg)); EngineHost.RunFrame(); break;
             case "touch":
                 var xy = arg.Split(' ');
-                EngineHost.Touch(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+                EngineHost.Touch(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture), xy.Length > 2 ? int.Parse(xy[2]) : 0);
                 EngineHost.RunFrame();
                 break;
-            case "lift": EngineHost.Lift(); EngineHost.RunFrame(); break;
+            case "lift": EngineHost.Lift(arg == "" ? 0 : int.Parse(arg)); EngineHost.RunFrame(); break;
             case "screen": foreach (var record in EngineHost.Drawn) Console.WriteLine("  " + record); break;
             case "quit": EngineHost.Quit(); break;
             case "": break;

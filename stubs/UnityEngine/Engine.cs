@@ -60,8 +60,8 @@ namespace UnityEngine
         public static void Key(KeyCode key) { Input.Press(key); releaseNext.Add(key); }
         public static void Hold(KeyCode key) { Input.Press(key); }
         public static void Release(KeyCode key) { Input.Lift(key); }
-        public static void Touch(float x, float y) { Input.TouchAt(new Vector2(x, y)); }
-        public static void Lift() { Input.TouchLift(); }
+        public static void Touch(float x, float y, int finger = 0) { Input.TouchAt(finger, new Vector2(x, y)); }
+        public static void Lift(int finger = 0) { Input.TouchLift(finger); }
         public static IList<GUIRecord> Drawn { get { return GUIDriver.Drawn; } }
 
         public static void RunSeconds(float seconds)
@@ -235,15 +235,15 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name = null)
         {
-            var c = new Coroutine { owner = owner, routine = routine };
+            var c = new Coroutine { owner = owner, routine = routine, name = name };
             coroutines.Add(c);
             Step(c);
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner) { coroutines.RemoveAll(c => c.owner == owner); }
+        internal static void StopCoroutines(MonoBehaviour owner, string name = null) { coroutines.RemoveAll(c => c.owner == owner && (name == null || c.name == name)); }
 
         static void StepCoroutines()
         {
@@ -300,21 +300,20 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly List<KeyValuePair<KeyCode, bool>> queued = new List<KeyValuePair<KeyCode, bool>>();
-        static Touch? touch;
-        static Vector2? touchTo;
-        static bool lift;
+        static readonly SortedDictionary<int, Touch> fingers = new SortedDictionary<int, Touch>();
+        static readonly Dictionary<int, Vector2?> fingerMoves = new Dictionary<int, Vector2?>();
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetButton(string buttonName) { return buttonName == "Jump" && GetKey(KeyCode.Space); }
-        public static Touch[] touches { get { return touch == null ? new Touch[0] : new[] { touch.Value }; } }
+        public static Touch[] touches { get { return fingers.Values.ToArray(); } }
 
         internal static void Press(KeyCode key) { queued.Add(new KeyValuePair<KeyCode, bool>(key, true)); }
         internal static void Lift(KeyCode key) { queued.Add(new KeyValuePair<KeyCode, bool>(key, false)); }
-        internal static void TouchAt(Vector2 p) { touchTo = p; lift = false; }
-        internal static void TouchLift() { lift = true; touchTo = null; }
-        internal static void Clear() { held.Clear(); down.Clear(); up.Clear(); queued.Clear(); touch = null; touchTo = null; lift = false; }
+        internal static void TouchAt(int finger, Vector2 p) { fingerMoves[finger] = p; }
+        internal static void TouchLift(int finger) { fingerMoves[finger] = null; }
+        internal static void Clear() { held.Clear(); down.Clear(); up.Clear(); queued.Clear(); fingers.Clear(); fingerMoves.Clear(); }
 
         internal static void BeginFrame()
         {
@@ -324,16 +323,12 @@ namespace UnityEngine
                 if (e.Value) { if (held.Add(e.Key)) down.Add(e.Key); }
                 else if (held.Remove(e.Key)) up.Add(e.Key);
             queued.Clear();
-            if (lift) { touch = null; lift = false; }
-            else if (touchTo != null)
-            {
-                var to = touchTo.Value;
-                touch = touch == null
-                    ? new Touch { fingerId = 0, position = to }
-                    : new Touch { fingerId = 0, position = to, deltaPosition = to - touch.Value.position };
-                touchTo = null;
-            }
-            else if (touch != null) touch = new Touch { fingerId = 0, position = touch.Value.position };
+            foreach (var id in fingers.Keys.ToArray()) fingers[id] = new Touch { fingerId = id, position = fingers[id].position };
+            foreach (var move in fingerMoves)
+                if (move.Value == null) fingers.Remove(move.Key);
+                else fingers[move.Key] = new Touch { fingerId = move.Key, position = move.Value.Value,
+                    deltaPosition = fingers.ContainsKey(move.Key) ? move.Value.Value - fingers[move.Key].position : Vector2.zero };
+            fingerMoves.Clear();
         }
     }
 

@@ -158,6 +158,7 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
+        public static int Max(int a, int b) => a > b ? a : b;
         public static float Sin(float f) => MathF.Sin(f);
         public static float Asin(float f) => MathF.Asin(f);
         public static float Atan(float f) => MathF.Atan(f);

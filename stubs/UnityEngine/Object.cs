@@ -206,8 +206,13 @@ namespace UnityEngine
         internal bool awakened, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
-        // As in Unity, a name stops only the coroutines started by that name, and the game starts none so.
-        public void StopCoroutine(string methodName) { }
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var routine = (IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null);
+            return EngineHost.StartCoroutine(this, routine, methodName);
+        }
+        // As in Unity, a name stops only the coroutines started by that name.
+        public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, methodName); }
         public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
     }
 
@@ -221,6 +226,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string name;
         internal float resumeAt;
         internal int lastStep;
     }
