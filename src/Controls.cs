@@ -14,6 +14,7 @@ public class Controls : MonoBehaviour
 	private Vector2 analogCenter;
 
 	private bool analogUsed;
+	private int analogFinger;
 	private Vector3 cameraDesiredRotation;
 
     public static Controls instance;
@@ -128,22 +129,25 @@ public class Controls : MonoBehaviour
 		if (Vector2.Distance(analogCenter, arg1) > analogSize / 2) return;
 		disableAnalogHelp = true;
 		analogUsed = true;
+		analogFinger = arg2;
 	}
 
 	/// <summary>
-	/// Any touch release stops the joystick and hides the fire highlight, even if the finger lifted
-	/// was not the one on the pad.
+	/// Any touch release hides the fire highlight; only the joystick finger's release stops the
+	/// joystick.
 	/// </summary>
 	private void HandleTouchHelperInstanceOnTouchUp(Vector2 arg1, int arg2)
 	{
 		buttonFire.renderer.enabled = false;
+		if (arg2 != analogFinger) return;
 		analogPosition = Vector2.zero;
 		analogUsed = false;
 	}
 
 	private void HandleTouchHelperInstanceOnDrag(Vector2 arg1, int arg2)
 	{
-		if (!analogUsed) return;
+		// Only the finger that went down on the pad steers.
+		if (!analogUsed || arg2 != analogFinger) return;
 		arg1 = SwapY(arg1);
 		// Offset from the pad center divided by the radius gives -1..1 per axis, e.g. a 400 px pad
 		// with the finger 100 px right of center yields x = 0.5.

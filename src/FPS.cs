@@ -22,9 +22,8 @@ public class FPS : MonoBehaviour {
 
     private void Update () {
         timeleft -= Time.deltaTime;
-        // Scaled by timeScale, so a paused game (timeScale 0) adds 0. A zero deltaTime would add
-        // infinity here.
-        accum += Time.timeScale/Time.deltaTime;
+        // Scaled by timeScale, so a paused game (timeScale 0, and so a zero deltaTime) adds 0.
+        accum += Time.deltaTime > 0 ? Time.timeScale/Time.deltaTime : 0;
         ++frames;
  
         if(timeleft <= 0.0f) {

@@ -123,6 +123,7 @@ public class GameBehaviour : MonoBehaviour
 
     private void Update()
     {
+#if UNITY_EDITOR
         if (Input.GetKeyUp(KeyCode.F1))
         {
             EndGame(true);
@@ -131,6 +132,7 @@ public class GameBehaviour : MonoBehaviour
         {
             EndGame(false);
         }
+#endif
     }
 
     public void EndGame(bool isWin)
@@ -139,8 +141,8 @@ public class GameBehaviour : MonoBehaviour
         {
             DalriVex.Center.SGAnalytics.NewProgressionEvent(GameAnalyticsSDK.GA_Progression.GAProgressionStatus.GAProgressionStatusComplete, "mission" + GameInfo.Instance.Mission.Id);
 
-            // Progress is set to this mission's Id even when a higher mission was already cleared.
-            PlayerPrefsFile.SetInt("progress", GameInfo.Instance.Mission.Id);
+            // Progress only ever grows, so replaying an earlier mission keeps later ones open.
+            PlayerPrefsFile.SetInt("progress", Mathf.Max(PlayerPrefsFile.GetInt("progress", 0), GameInfo.Instance.Mission.Id));
             GameStatus = GameStatusEnum.Win;
 
             int bestShip = PlayerPrefsFile.GetInt("best_ship", 0);

@@ -71,7 +71,7 @@ public class HugeMissile : Ship
 				r.material.SetFloat("_active", diff);
 			}
 			// The camera shakes while the player is inside the growing explosion's radius.
-			if (Vector3.Distance(GameBehaviour.Instance.PlayerShip.transform.position, expl.transform.position) < expl.transform.localScale.y)
+			if (GameBehaviour.Instance.PlayerShip != null && Vector3.Distance(GameBehaviour.Instance.PlayerShip.transform.position, expl.transform.position) < expl.transform.localScale.y)
 			{
 				Controls.instance.Shake();
 			}
@@ -103,8 +103,8 @@ public class HugeMissile : Ship
 			if (t.renderer != null)
 				t.renderer.enabled = false;
 		}
-		// The delay matches the 6 s growth, so the coroutine running on this object can finish
+		// The delay outlasts the 6 s growth, so the coroutine running on this object can finish
 		// first.
-		Destroy (gameObject, 6);
+		Destroy (gameObject, 7);
 	}
 }

@@ -42,9 +42,9 @@ public class IndustrialShip : Mob
 		GameObject explosion = Instantiate(this.explosion) as GameObject;
 		explosion.transform.position = this.transform.position;
 		this.StartCoroutine(this.ExplosionGrow(explosion));
-		// Six seconds matches the blast duration, so the coroutine on this object can finish
+		// Seven seconds outlasts the six-second blast, so the coroutine on this object can finish
 		// before it is destroyed.
-		Destroy(this.gameObject, 6f);
+		Destroy(this.gameObject, 7f);
 	}
 
 	IEnumerator ExplosionGrow(GameObject expl)

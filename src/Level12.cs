@@ -176,7 +176,7 @@ public class Level12 : LevelClass {
         player.speed *= 3;
         Controls.instance.GUIEnabled(false);
         // Sends the player far away from the station while the GUI is hidden.
-        player.MoveTo((player.transform.position - station.transform.position) * 100);
+        player.MoveTo(station.transform.position + (player.transform.position - station.transform.position) * 100);
         shield.renderer.material.SetFloat("_fade_float", 0);
         var spawnPos = planet.transform.position + (station.transform.position - planet.transform.position).normalized * planet.transform.localScale.y;
         var misseles = new List<HugeMissile>();

@@ -28,6 +28,7 @@ public class Level15 : LevelClass {
 			Stop();
 			Time.timeScale = 1.0f;
 			GameBehaviour.Instance.EndGame(false);
+			return;
 		}
 		foreach (Mob m in mobs) {
 			if (m == null) {

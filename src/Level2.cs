@@ -17,10 +17,9 @@ public class Level2 : LevelClass {
 
 		base.Update();
 
-		// markerReached is not cleared here, so the index keeps rising on every frame the flag
-		// stays set.
 		if (markerReached) {
 			currentMarkerIndex++;
+			markerReached = false;
 		}
 		if (endMarkersReached) {
 			currentMarkerIndex = 0;

@@ -138,6 +138,7 @@ public class Level7 : LevelClass
 		
 		player.ShieldUltimateStatus = UltimateStatusEnum.Disabled;
 		currentMarkerIndex = 2;
+		markerReached = false;
 		player.SelectWeapon(1);
 		player.Weapons[0].Disabled = false;
 		player.Weapons[1].Disabled = false;
@@ -155,6 +156,7 @@ public class Level7 : LevelClass
 			yield return new WaitForSeconds(Time.deltaTime);
 		}
 		currentMarkerIndex = 3;
+		markerReached = false;
 		yield return new WaitForSeconds(3);
 
 		player.SelectWeapon(0);

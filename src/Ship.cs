@@ -293,8 +293,8 @@ public class Ship : MonoBehaviour
     }
     public virtual void TakeDamage(float damage, WeaponTypeEnum type, ShipClassEnum damagerClass)
     {
-        // Charger damage is ignored completely.
-        if (type == WeaponTypeEnum.Charger)
+        // Charger damage is ignored completely, and so is any hit on a ship that has already died.
+        if (type == WeaponTypeEnum.Charger || Armor <= 0)
             return;
 
 

@@ -296,13 +296,15 @@ public class ShipMy : Ship
     public void ShieldUltimateActivate()
     {
         StopCoroutine("ShieldLight");
-        StartCoroutine(ShieldLight());
+        StartCoroutine("ShieldLight");
     }
 
     public void EMPUltimateActivate()
     {
         StopCoroutine("EmpAction");
-        StartCoroutine(EmpAction());
+        if (empTranform != null)
+            Destroy(empTranform.gameObject);
+        StartCoroutine("EmpAction");
     }
     void SetSizeForEMP(Renderer rend, float val)
     {

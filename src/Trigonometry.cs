@@ -59,9 +59,11 @@ public class Trigonometry
 			return angle;
 		}
 
+		// The middle lies below min when negative and above max otherwise; angles between it and
+		// the nearer bound clamp to that bound, the rest to the other one.
 		if (middle_angle_between < 0)
 		{
-			if (angle > middle_angle_between)
+			if (angle > middle_angle_between && angle < min)
 			{
 				return min;
 			}
@@ -69,7 +71,7 @@ public class Trigonometry
 		}
 		if (middle_angle_between >= 0)
 		{
-			if (angle > middle_angle_between)
+			if (angle > max && angle <= middle_angle_between)
 			{
 				return max;
 			}

@@ -39,6 +39,16 @@ public class MissionOneTests : GameTest
         EngineHost.Lift();
         EngineHost.RunFrame();
         Assert.Equal(1, GameBehaviour.Instance.PlayerShip.CurrentWeaponIndex);
+
+        // One finger holds the joystick, another the fire zone; only the joystick finger steers.
+        Program.Run("touch 146 146");
+        var thumb = Drawn("JoystickThumb").Rect;
+        Program.Run("touch 1200 100 1");
+        Program.Run("touch 1210 110 1");
+        Assert.Equal(thumb, Drawn("JoystickThumb").Rect);
+        Program.Run("lift 1");
+        Program.Run("touch 196 146");
+        Assert.NotEqual(thumb, Drawn("JoystickThumb").Rect);
     }
 
     [Fact]
@@ -51,6 +61,8 @@ public class MissionOneTests : GameTest
         Assert.False(Options.Instance.Music);
         Click("Back");
         Assert.Equal(1, Time.timeScale);
+        EngineHost.RunSeconds(0.5f);
+        Assert.InRange(FPS.fpsRate, 1, 61);
         ResetStatics();
         Assert.Equal(0, PlayerPrefsFile.GetInt("music", 1));
     }
@@ -71,7 +83,8 @@ public class MissionOneTests : GameTest
     public void AWinIsSavedAndNextOpensTheNextBriefing()
     {
         PlayFromCampaign(1);
-        Key(KeyCode.F1);
+        GameBehaviour.Instance.EndGame(true);
+        EngineHost.RunFrame();
         Assert.Equal(GameBehaviour.GameStatusEnum.Win, Status);
         Click("vkButton");
         Assert.Contains(Output, l => l.StartsWith("open: http://vk.com/share.php?") && l.Contains("First+Flight"));
@@ -89,7 +102,8 @@ public class MissionOneTests : GameTest
     public void ALossOffersReplayAndBackReturnsToTheMenu()
     {
         PlayFromCampaign(1);
-        Key(KeyCode.F2);
+        GameBehaviour.Instance.EndGame(false);
+        EngineHost.RunFrame();
         Assert.Equal(GameBehaviour.GameStatusEnum.Fail, Status);
         Assert.NotNull(Drawn(L._("fail")));
         Click("Replay");

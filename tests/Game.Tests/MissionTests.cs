@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,5 +16,19 @@ public class MissionTests : GameTest
         Assert.DoesNotContain(Output, l => l.StartsWith("exception:"));
         ResetStatics();
         Assert.Equal(mission, PlayerPrefsFile.GetInt("progress", 0));
+    }
+
+    [Theory]
+    [InlineData(2)] [InlineData(7)]
+    public void TheRouteGoesOnToEachNewMarker(int mission)
+    {
+        PlayFromCampaign(mission);
+        var level = GameBehaviour.Instance.CurrentLevelClass;
+        var reached = typeof(LevelClass).GetField("markerReached", BindingFlags.Instance | BindingFlags.NonPublic);
+        foreach (var next in new[] { 2, 3 })
+        {
+            Assert.True(Fly(() => level.GetCurrentMarker() == GameBehaviour.Instance.markers[next], 300));
+            Assert.False((bool)reached.GetValue(level));
+        }
     }
 }

@@ -17,12 +17,15 @@ public class ShipRulesTests : GameTest
         PlayFromCampaign(1);
         var ship = NewShip(2);
         Ship died = null;
-        ship.OnDestroyShip += s => died = s;
+        int deaths = 0;
+        ship.OnDestroyShip += s => { died = s; deaths++; };
         ship.TakeDamage(1500, WeaponTypeEnum.Laser, ShipClassEnum.Cruiser);
         Assert.Equal(0, ship.Shield);
         Assert.Equal(900, ship.Armor);
         ship.TakeDamage(900, WeaponTypeEnum.Laser, ShipClassEnum.Cruiser);
         Assert.Same(ship, died);
+        ship.TakeDamage(900, WeaponTypeEnum.Laser, ShipClassEnum.Cruiser);
+        Assert.Equal(1, deaths);
         EngineHost.RunFrame();
         Assert.True(ship == null);
     }
@@ -70,7 +73,8 @@ public class ShipRulesTests : GameTest
     public void AWinSavesProgressTheBestShipAndTheUltimatesOfTheMission()
     {
         PlayFromCampaign(7);
-        Key(KeyCode.F1);
+        GameBehaviour.Instance.EndGame(true);
+        EngineHost.RunFrame();
         ResetStatics();
         Assert.Equal(7, PlayerPrefsFile.GetInt("progress", 0));
         Assert.Equal(3, PlayerPrefsFile.GetInt("best_ship", 0));
@@ -79,9 +83,39 @@ public class ShipRulesTests : GameTest
 
         EngineHost.Reset();
         PlayFromCampaign(2);
-        Key(KeyCode.F1);
+        GameBehaviour.Instance.EndGame(true);
+        EngineHost.RunFrame();
         ResetStatics();
-        Assert.Equal(2, PlayerPrefsFile.GetInt("progress", 0));
+        Assert.Equal(7, PlayerPrefsFile.GetInt("progress", 0));
         Assert.Equal(3, PlayerPrefsFile.GetInt("best_ship", 0));
+    }
+
+    [Fact]
+    public void AnUltimateUsedAgainMidEffectRunsOnceFromTheStart()
+    {
+        PlayFromCampaign(1);
+        var player = GameBehaviour.Instance.PlayerShip;
+        player.ShieldUltimateActivate();
+        player.EMPUltimateActivate();
+        EngineHost.RunSeconds(1);
+        // As when a marker of mission 16 makes both ready again.
+        player.ShieldUltimateStatus = player.EMPUltimateStatus = UltimateStatusEnum.Ready;
+        player.ShieldUltimateActivate();
+        player.EMPUltimateActivate();
+        EngineHost.RunSeconds(5.2f);
+        Assert.Equal(UltimateStatusEnum.Activated, player.ShieldUltimateStatus);
+        Assert.Equal(UltimateStatusEnum.Activated, player.EMPUltimateStatus);
+        Assert.Single(player.GetComponentsInChildren<Transform>(), t => t.name == "uberbomb_sphere");
+        NoErrors();
+    }
+
+    [Theory]
+    [InlineData(100, -30, 30, 30)]
+    [InlineData(-100, -30, 30, -30)]
+    [InlineData(170, 0, 160, 160)]
+    [InlineData(-50, 0, 160, 0)]
+    public void AnAngleOutsideItsLimitsClampsToTheNearerOne(float angle, float min, float max, float expected)
+    {
+        Assert.Equal(expected, Trigonometry.ClampAngle(angle, min, max));
     }
 }

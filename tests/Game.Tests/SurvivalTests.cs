@@ -39,7 +39,8 @@ public class SurvivalTests : GameTest
     {
         PlaySurvival(1);
         Survival.score = 450;
-        Key(KeyCode.F2);
+        GameBehaviour.Instance.EndGame(false);
+        EngineHost.RunFrame();
         Assert.NotNull(Drawn(L._("fail")));
         Click("twButton");
         Assert.Contains(Output, l => l.StartsWith("open: https://twitter.com/intent/tweet?text=") && l.Contains("450"));
@@ -48,7 +49,8 @@ public class SurvivalTests : GameTest
         Assert.Equal(GameBehaviour.GameStatusEnum.Play, GameBehaviour.Instance.GameStatus);
         Assert.Equal(1, GameBehaviour.Instance.PlayerShip.Stuff.Id);
         Assert.Equal(0, Survival.score);
-        Key(KeyCode.F2);
+        GameBehaviour.Instance.EndGame(false);
+        EngineHost.RunFrame();
         Click("Back");
         EngineHost.RunFrame();
         Assert.Equal("main", Application.loadedLevelName);
