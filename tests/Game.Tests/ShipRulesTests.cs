@@ -74,7 +74,6 @@ public class ShipRulesTests : GameTest
     {
         PlayFromCampaign(7);
         GameBehaviour.Instance.EndGame(true);
-        EngineHost.RunFrame();
         ResetStatics();
         Assert.Equal(7, PlayerPrefsFile.GetInt("progress", 0));
         Assert.Equal(3, PlayerPrefsFile.GetInt("best_ship", 0));
@@ -84,7 +83,6 @@ public class ShipRulesTests : GameTest
         EngineHost.Reset();
         PlayFromCampaign(2);
         GameBehaviour.Instance.EndGame(true);
-        EngineHost.RunFrame();
         ResetStatics();
         Assert.Equal(7, PlayerPrefsFile.GetInt("progress", 0));
         Assert.Equal(3, PlayerPrefsFile.GetInt("best_ship", 0));
