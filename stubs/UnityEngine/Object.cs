@@ -208,7 +208,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string methodName)
         {
-            var routine = (IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null);
+            var routine = (IEnumerator)EngineHost.FindMethod(GetType(), methodName).Invoke(this, null);
             return EngineHost.StartCoroutine(this, routine, methodName);
         }
         // As in Unity, a name stops only the coroutines started by that name.
