@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -24,11 +23,10 @@ public class MissionTests : GameTest
     {
         PlayFromCampaign(mission);
         var level = GameBehaviour.Instance.CurrentLevelClass;
-        var reached = typeof(LevelClass).GetField("markerReached", BindingFlags.Instance | BindingFlags.NonPublic);
         foreach (var next in new[] { 2, 3 })
         {
             Assert.True(Fly(() => level.GetCurrentMarker() == GameBehaviour.Instance.markers[next], 300));
-            Assert.False((bool)reached.GetValue(level));
+            Assert.False(MarkerReached(level));
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -56,17 +55,16 @@ public class ShipRulesTests : GameTest
     {
         PlayFromCampaign(1);
         var level = GameBehaviour.Instance.CurrentLevelClass;
-        var reached = typeof(LevelClass).GetField("markerReached", BindingFlags.Instance | BindingFlags.NonPublic);
         var marker = level.GetCurrentMarker().transform.position;
         var player = GameBehaviour.Instance.PlayerShip;
         player.transform.position = marker + new Vector3(1.5f, 0, 0);
         EngineHost.RunFrame();
         EngineHost.RunFrame();
-        Assert.False((bool)reached.GetValue(level));
+        Assert.False(MarkerReached(level));
         player.transform.position = marker + new Vector3(0.5f, 0, 0);
         EngineHost.RunFrame();
         EngineHost.RunFrame();
-        Assert.True((bool)reached.GetValue(level));
+        Assert.True(MarkerReached(level));
     }
 
     [Fact]

@@ -119,6 +119,12 @@ public abstract class GameTest : IDisposable
         return until();
     }
 
+    // The level's own flag for having arrived at its current marker.
+    protected static bool MarkerReached(LevelClass level)
+    {
+        return (bool)typeof(LevelClass).GetField("markerReached", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(level);
+    }
+
     protected GUIRecord Drawn(string text) { return EngineHost.Drawn.FirstOrDefault(r => r.Text == text); }
 
     protected void NoErrors() { Assert.DoesNotContain(Output, l => l.StartsWith("exception:") || l.StartsWith("error:")); }
