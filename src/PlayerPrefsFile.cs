@@ -9,11 +9,11 @@ using System.IO;
 /// <summary>
 /// AES-256 in CBC mode with a PBKDF2-derived key and a fixed IV, returned as Base64 text.
 /// </summary>
-public class Hystory
+public class SaveCipher
 {
     private static string PasswordHash = "YOUR_PASSWORD";
     private static string SaltKey = "YOUR_SALT";
-    private static string VIKey = "YOUR_IV_16_CHARS";
+    private static string IVKey = "YOUR_IV_16_CHARS";
 
     public static string Encrypt(string plainText)
     {
@@ -23,7 +23,7 @@ public class Hystory
         // Zero padding means trailing NUL characters cannot survive a round trip; Decrypt trims
         // them.
         var symmetricKey = new RijndaelManaged() { Mode = CipherMode.CBC, Padding = PaddingMode.Zeros };
-        var encryptor = symmetricKey.CreateEncryptor(keyBytes, Encoding.ASCII.GetBytes(VIKey));
+        var encryptor = symmetricKey.CreateEncryptor(keyBytes, Encoding.ASCII.GetBytes(IVKey));
 
         byte[] cipherTextBytes;
 
@@ -50,7 +50,7 @@ public class Hystory
         // No padding here, so the zero bytes from Encrypt come back and are trimmed below.
         var symmetricKey = new RijndaelManaged() { Mode = CipherMode.CBC, Padding = PaddingMode.None };
 
-        var decryptor = symmetricKey.CreateDecryptor(keyBytes, Encoding.ASCII.GetBytes(VIKey));
+        var decryptor = symmetricKey.CreateDecryptor(keyBytes, Encoding.ASCII.GetBytes(IVKey));
         var memoryStream = new MemoryStream(cipherTextBytes);
         var cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
         byte[] plainTextBytes = new byte[cipherTextBytes.Length];
@@ -107,7 +107,7 @@ public class PlayerPrefsFile
         {
             // A file that is not valid Base64 makes Decrypt throw here, outside the try, and it is
             // not caught.
-            string data = Hystory.Decrypt(File.ReadAllText(SaveProgressPath));
+            string data = SaveCipher.Decrypt(File.ReadAllText(SaveProgressPath));
 
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
@@ -178,7 +178,7 @@ public class PlayerPrefsFile
         }
         doc.ChildNodes[0].AppendChild(elState2);
 
-        File.WriteAllText(SaveProgressPath, Hystory.Encrypt(doc.InnerXml), Encoding.Default);
+        File.WriteAllText(SaveProgressPath, SaveCipher.Encrypt(doc.InnerXml), Encoding.Default);
     }
 
     /// <summary>

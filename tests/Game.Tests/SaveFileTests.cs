@@ -32,7 +32,7 @@ public class SaveFileTests : GameTest
     {
         Directory.CreateDirectory(DataDir);
         File.WriteAllText(Path.Combine(DataDir, "progress.dat"),
-            Hystory.Encrypt("<root><int><progress>3</progress><gold>many</gold><noad>1</noad></int></root>"));
+            SaveCipher.Encrypt("<root><int><progress>3</progress><gold>many</gold><noad>1</noad></int></root>"));
         Assert.Equal(3, PlayerPrefsFile.GetInt("progress", 0));
         Assert.Equal(0, PlayerPrefsFile.GetInt("noad", 0));
         Assert.Contains(Output, l => l.StartsWith("warning: Wrong xml"));
