@@ -27,31 +27,31 @@ public class Vector3Extensions
             return new Vector3((float)r.NextDouble() * 2 - 1, (float)r.NextDouble() * 2 - 1, (float)r.NextDouble() * 2 - 1).normalized;
         }
 
-        var angle = 0f;
-        var const2 = 0f;
-        var const3 = 0f;
+        var sideWeight = 0f;
+        var straightWeight = 0f;
+        var scale = 0f;
         if (dist > radius * 2)
         {
-            const2 = 1;
-            const3 = 1;
+            straightWeight = 1;
+            scale = 1;
         }
         else if (dist > radius)
         {
             // Between one and two radii the side weight rises from 0 to 1 as dist falls; at 1.5
             // radii it is 0.5, and the straight-on weight is 1.
-            angle = 2 - dist / radius;
-            const2 = dist / radius - 0.5f;
-            const3 = dist / (2f * radius);
+            sideWeight = 2 - dist / radius;
+            straightWeight = dist / radius - 0.5f;
+            scale = dist / (2f * radius);
         }
         else
         {
             // Inside the radius the straight-on weight goes negative below half a radius, turning
             // the result away from the obstacle.
-            angle = dist / radius;
-            const2 = dist / radius - 0.5f;
-            const3 = dist / (2f * radius);
+            sideWeight = dist / radius;
+            straightWeight = dist / radius - 0.5f;
+            scale = dist / (2f * radius);
         }
-        Vector3 perp = perpendicularDirection.normalized * angle + directionToObstacle.normalized * const2;
-        return (perp * const3 * 100).normalized;
+        Vector3 perp = perpendicularDirection.normalized * sideWeight + directionToObstacle.normalized * straightWeight;
+        return (perp * scale * 100).normalized;
     }
 }
