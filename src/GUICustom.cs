@@ -39,7 +39,7 @@ public class GUICustom
 	/// <summary>
 	/// Returns a new 1x1 texture in the given color. Each call allocates a new texture.
 	/// </summary>
-	public static Texture2D GetFolledTexture(Color color)
+	public static Texture2D GetFilledTexture(Color color)
 	{
 		Texture2D t = new Texture2D(1, 1);
 		t.SetPixel(0, 0, color);

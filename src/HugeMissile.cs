@@ -27,7 +27,7 @@ public class HugeMissile : Ship
 		base.Start ();
 		
 		transform.localRotation = Quaternion.LookRotation(Random.onUnitSphere.normalized);
-		ActualMovindDirection = Random.insideUnitSphere.normalized;
+		ActualMovingDirection = Random.insideUnitSphere.normalized;
 	}
 	
 	protected override void Update ()
@@ -52,15 +52,15 @@ public class HugeMissile : Ship
 			expl.audio.PlayOneShot(clips[Random.Range(0, clips.Length)]);
 		}
 		lens.brightness = 0;
-		float durationNN = 6;
-		float endTimeNN = Time.timeSinceLevelLoad + durationNN;
+		float duration = 6;
+		float endTime = Time.timeSinceLevelLoad + duration;
 		Vector3 resultSize = Vector3.one * 300;
 		Vector3 startSize = Vector3.one;
-		while (Time.timeSinceLevelLoad < endTimeNN)
+		while (Time.timeSinceLevelLoad < endTime)
 		{
 			// diff falls from 1 to 0 over 6 s, and the size curve perc^3 grows slowly at first,
 			// e.g. halfway it is about 38 units of 300.
-			float diff = (endTimeNN-Time.timeSinceLevelLoad)/durationNN;
+			float diff = (endTime-Time.timeSinceLevelLoad)/duration;
 			float perc = 1 - diff;
 			perc = perc * perc*perc;
 			// sin(diff*pi) peaks mid-explosion at brightness 2.5 and is about 0 at both ends.

@@ -61,19 +61,19 @@ public class IndustrialShip : Mob
 
 		lens.color = Color.white;
 		lens.brightness = 0;
-		var durationNN = 6f;
-		var endTimeNN = Time.timeSinceLevelLoad + durationNN;
+		var duration = 6f;
+		var endTime = Time.timeSinceLevelLoad + duration;
 		var resultSize = Vector3.one * 300;
 		var startSize = Vector3.one;
 
 		// The list is sorted by distance once, so the nearest ships are checked first.
 		var ships = GameBehaviour.Instance.GetObjects<Mob>().OrderBy(o => Vector3.Distance(o.transform.position, this.transform.position)).ToList();
 
-		while (Time.timeSinceLevelLoad < endTimeNN)
+		while (Time.timeSinceLevelLoad < endTime)
 		{
 			// diff falls from 1 to 0 over the six seconds, and the child models are removed once
 			// half the time has passed.
-			var diff = (endTimeNN-Time.timeSinceLevelLoad)/durationNN;
+			var diff = (endTime-Time.timeSinceLevelLoad)/duration;
 			if (diff < 0.5f)
 	        {
 	            foreach (Transform child in this.transform)

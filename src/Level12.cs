@@ -179,20 +179,20 @@ public class Level12 : LevelClass {
         player.MoveTo(station.transform.position + (player.transform.position - station.transform.position) * 100);
         shield.renderer.material.SetFloat("_fade_float", 0);
         var spawnPos = planet.transform.position + (station.transform.position - planet.transform.position).normalized * planet.transform.localScale.y;
-        var misseles = new List<HugeMissile>();
-        misseles.Add(SpawnRocket(spawnPos));
-        Controls.instance.LookTarget = misseles[0].transform;
+        var missiles = new List<HugeMissile>();
+        missiles.Add(SpawnRocket(spawnPos));
+        Controls.instance.LookTarget = missiles[0].transform;
         for (int i = 0; i < 10; ++i) {
-            misseles.Add(SpawnRocket(spawnPos));
+            missiles.Add(SpawnRocket(spawnPos));
             yield return new WaitForSeconds(0.2f);
         }
-        while (misseles.Any(o => o != null) == true) {
+        while (missiles.Any(o => o != null) == true) {
             // The station is destroyed once the lead missile is gone, even if the others are still
             // flying.
-            if (misseles[0] == null && station != null) {
+            if (missiles[0] == null && station != null) {
                 Destroy(station.gameObject);
             }
-            foreach (var m in misseles) {
+            foreach (var m in missiles) {
                 if (m == null || station == null) continue;
                 // A missile that has passed the station and is facing away from it is detonated,
                 // so the loop ends.

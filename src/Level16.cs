@@ -190,17 +190,17 @@ public class Level16 : LevelClass {
 
 		lens.brightness = 0.0f;
 
-		float durationNN = 6.0f;
-		float endTimeNN = Time.timeSinceLevelLoad + durationNN;
+		float duration = 6.0f;
+		float endTime = Time.timeSinceLevelLoad + duration;
 
 		Vector3 resultSize = Vector3.one * 300.0f;
 		Vector3 startSize = Vector3.one;
 
-		while (Time.timeSinceLevelLoad < endTimeNN) {
+		while (Time.timeSinceLevelLoad < endTime) {
 			// diff runs from 1 down to 0. Scale follows the cube of the elapsed fraction, so at
 			// the halfway point it is 0.125 of the way from 1 to 300. Brightness follows a sine
 			// arc that peaks at 2.5 midway.
-			float diff = (endTimeNN - Time.timeSinceLevelLoad) / durationNN;
+			float diff = (endTime - Time.timeSinceLevelLoad) / duration;
 			float perc = 1.0f - diff;
 			perc = perc * perc * perc;
 			lens.brightness = Mathf.Sin(diff * 3.14f) * 2.5f;

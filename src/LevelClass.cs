@@ -45,7 +45,7 @@ public abstract class LevelClass : MonoBehaviour
 	{
 		// Subclasses that set mobs before base.Start lose it; the ones here set it after.
 		mobs = new List<Mob>();
-		blackPixel = GUICustom.GetFolledTexture(Color.black);
+		blackPixel = GUICustom.GetFilledTexture(Color.black);
 		InitPlayer();
 		player.FitWeapons(GameInfo.Instance.Mission.Weapons);
 		player.SelectWeapon(0);

@@ -68,8 +68,8 @@ public class LoadSceneManager
         GUI.matrix = oldMatrix;
         GUI.DrawTexture(new Rect(Screen.width / 2f - size / 2, Screen.height / 2f - size / 2, size, size), ProgressBox);
 
-        float lableHeight = Screen.height * 0.04f;
-        GUI.Label(new Rect(0, Screen.height * 0.5f - lableHeight * 0.5f, Screen.width, lableHeight), L._("loading"), "H1.Center");
+        float labelHeight = Screen.height * 0.04f;
+        GUI.Label(new Rect(0, Screen.height * 0.5f - labelHeight * 0.5f, Screen.width, labelHeight), L._("loading"), "H1.Center");
     }
 
     private static Texture2D GetFilledTexture(Color color)

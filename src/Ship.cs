@@ -34,7 +34,7 @@ public class Ship : MonoBehaviour
     
     
 
-	public Vector3 ActualMovindDirection;
+	public Vector3 ActualMovingDirection;
 	protected List<GunPlaceholder> placeholders;
     protected bool fired;
     protected float nextFireTime = 0;
@@ -129,7 +129,7 @@ public class Ship : MonoBehaviour
 
     protected virtual void Start()
     {
-		this.ActualMovindDirection = Vector3.forward;
+		this.ActualMovingDirection = Vector3.forward;
     }
 
     public void DamageMod(float mod)
@@ -200,10 +200,10 @@ public class Ship : MonoBehaviour
             // Movement slows when near: full speed at 20 units or more, half speed below 10.
             var distFactor = Mathf.Clamp(distance/20f, 0.5f, 1f);
 
-            ActualMovindDirection = Vector3.Lerp(ActualMovindDirection, movingDirection, Time.deltaTime * this.agility).normalized;
+            ActualMovingDirection = Vector3.Lerp(ActualMovingDirection, movingDirection, Time.deltaTime * this.agility).normalized;
 
-            var lookTo = transform.position + ActualMovindDirection;
-			this.transform.rotation = Quaternion.Slerp(this.transform.rotation, Quaternion.LookRotation(ActualMovindDirection, Vector3.up), Time.deltaTime * 10f * this.agility);
+            var lookTo = transform.position + ActualMovingDirection;
+			this.transform.rotation = Quaternion.Slerp(this.transform.rotation, Quaternion.LookRotation(ActualMovingDirection, Vector3.up), Time.deltaTime * 10f * this.agility);
 			this.transform.position = Vector3.Lerp(this.transform.position, lookTo, Time.deltaTime * 4f * this.speed * distFactor);
         }
     }

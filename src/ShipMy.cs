@@ -21,7 +21,7 @@ public class ShipMy : Ship
 
     GameObject shieldPrefab, empPrefab;
 
-    Transform empTranform;
+    Transform empTransform;
     public float ShieldUltimateCooldown = 0;
     public float EMPUltimateCooldown = 0;
     float ultEmpCooldown = 90f;
@@ -82,8 +82,8 @@ public class ShipMy : Ship
         // Keeps the shield and blast effects at a fixed world rotation whatever the ship's
         // rotation.
         shieldPrefab.transform.rotation = Quaternion.identity;
-        if(empTranform != null)
-            empTranform.rotation = Quaternion.identity;
+        if(empTransform != null)
+            empTransform.rotation = Quaternion.identity;
     }
 
     protected override void FixedUpdate()
@@ -184,11 +184,11 @@ public class ShipMy : Ship
                 else
                 {
                     alignPoint = hitObject.position;
-                    Ship traget = hitObject.GetComponent<Ship>();
-                    if (traget != null)
+                    Ship target = hitObject.GetComponent<Ship>();
+                    if (target != null)
                     {
                         // alignPoint was just set to the target position, so this offset is zero.
-                        Attack(traget, alignPoint - hitObject.position);
+                        Attack(target, alignPoint - hitObject.position);
                         return;
                     }
                 }
@@ -302,8 +302,8 @@ public class ShipMy : Ship
     public void EMPUltimateActivate()
     {
         StopCoroutine("EmpAction");
-        if (empTranform != null)
-            Destroy(empTranform.gameObject);
+        if (empTransform != null)
+            Destroy(empTransform.gameObject);
         StartCoroutine("EmpAction");
     }
     void SetSizeForEMP(Renderer rend, float val)
@@ -317,12 +317,12 @@ public class ShipMy : Ship
         EMPUltimateStatus = UltimateStatusEnum.Activated;
 
         var emp = Instantiate(empPrefab) as GameObject;
-        empTranform = emp.transform;
-        empTranform.localScale = Vector3.one;
-        empTranform.parent = transform;
-        empTranform.localPosition = Vector3.zero;
+        empTransform = emp.transform;
+        empTransform.localScale = Vector3.one;
+        empTransform.parent = transform;
+        empTransform.localPosition = Vector3.zero;
         // The blast prefab must contain a child named "uberbomb_sphere".
-        var sphereRenderer = empTranform.FindChild("uberbomb_sphere").renderer;
+        var sphereRenderer = empTransform.FindChild("uberbomb_sphere").renderer;
 
         SetSizeForEMP(sphereRenderer, 0f);
 
@@ -353,7 +353,7 @@ public class ShipMy : Ship
             // approaches 100 quickly and then levels off.
             float perc = Mathf.Sin(1 - diff);
             perc = perc * perc * perc;
-            empTranform.localScale = Vector3.Lerp(empTranform.localScale, resultSize, perc);
+            empTransform.localScale = Vector3.Lerp(empTransform.localScale, resultSize, perc);
             sphereRenderer.material.SetFloat("_active", diff);
 
             foreach (var m in ships)
@@ -364,7 +364,7 @@ public class ShipMy : Ship
                         continue;
 
                     var distance = Vector3.Distance(m.transform.position, transform.position);
-                    var scale = empTranform.localScale;
+                    var scale = empTransform.localScale;
                     // The sphere's localScale.x serves as the blast radius in world units.
                     if (distance < scale.x)
                     {
@@ -395,7 +395,7 @@ public class ShipMy : Ship
         }
 
         // Cleared before Destroy so Update stops resetting the rotation of a destroyed transform.
-        empTranform = null;
+        empTransform = null;
 
         Destroy(emp);
 

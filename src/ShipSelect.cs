@@ -50,8 +50,8 @@ public class ShipSelect : MonoBehaviour
             ships[i] = new ShipLoadObject(
                 Resources.LoadAsync("_Bundle/ShipsBundle/Ships/Prefabs/ship_" + i, typeof(GameObject))
             );
-            ships[i].Inspance.transform.localPosition = new Vector3(i * -10, 0, 0);
-            ships[i].Inspance.transform.localScale = new Vector3(sci, sci, sci);
+            ships[i].Instance.transform.localPosition = new Vector3(i * -10, 0, 0);
+            ships[i].Instance.transform.localScale = new Vector3(sci, sci, sci);
         }
 
             // The clamp's upper bound is SHIPS_COUNT itself, not SHIPS_COUNT - 1.
@@ -303,17 +303,17 @@ public class ShipSelect : MonoBehaviour
                 {
 
                     var loadedPref = Instantiate(loadObj.Request.asset) as GameObject;
-                    loadedPref.transform.localPosition = loadObj.Inspance.transform.localPosition;
-                    loadedPref.transform.localScale = loadObj.Inspance.transform.localScale;
-                    Destroy(loadObj.Inspance);
-                    loadObj.Inspance = loadedPref;
+                    loadedPref.transform.localPosition = loadObj.Instance.transform.localPosition;
+                    loadedPref.transform.localScale = loadObj.Instance.transform.localScale;
+                    Destroy(loadObj.Instance);
+                    loadObj.Instance = loadedPref;
                     loadObj.Loaded = true;
                 }
         }
 
         // Only the selected ship spins, at one degree per second.
-        var euler = ships[selectedShip].Inspance.transform.localEulerAngles;
-        ships[selectedShip].Inspance.transform.localEulerAngles = new Vector3(euler.x, euler.y + Time.deltaTime, euler.z);
+        var euler = ships[selectedShip].Instance.transform.localEulerAngles;
+        ships[selectedShip].Instance.transform.localEulerAngles = new Vector3(euler.x, euler.y + Time.deltaTime, euler.z);
 
         // Eases the camera toward the target with factor deltaTime * 5, so it settles quickly
         // without snapping.
@@ -329,12 +329,12 @@ public class ShipSelect : MonoBehaviour
     public class ShipLoadObject
     {
         public ResourceRequest Request;
-        public GameObject Inspance;
+        public GameObject Instance;
         public bool Loaded;
 
         public ShipLoadObject(ResourceRequest req)
         {
-            Inspance = new GameObject();
+            Instance = new GameObject();
             Request = req;
         }
     }
