@@ -233,14 +233,14 @@ public class Controls : MonoBehaviour
             var targetVec = (LookTarget.position - Camera.main.transform.position).normalized;
             lookRotation = Quaternion.Lerp(Camera.main.transform.localRotation, Quaternion.LookRotation(targetVec, Camera.main.transform.up), Time.deltaTime * 30);
 			desiredRotation = lookRotation;
-            distanceToTargetFromCameraCenter = Vector2.Distance(new Vector2(Screen.width / 2f, Screen.height / 2f), (Vector2)Camera.main.WorldToScreenPoint(LookTarget.position));
+            distanceToTargetFromCameraCenter = Vector2.Distance(new Vector2(Screen.width / 2f, Screen.height / 2f), Camera.main.WorldToScreenPoint(LookTarget.position));
 		}
 		else if (currentTarget != null && analogPosition.magnitude == 0)
 		{
 			var targetVec = (currentTarget.transform.position - Camera.main.transform.position).normalized;
             lookRotation = Quaternion.Lerp(Camera.main.transform.localRotation, Quaternion.LookRotation(targetVec, Camera.main.transform.up), Time.deltaTime * 10);
             desiredRotation = lookRotation;
-            distanceToTargetFromCameraCenter = Vector2.Distance(new Vector2(Screen.width / 2f, Screen.height / 2f), (Vector2)Camera.main.WorldToScreenPoint(currentTarget.transform.position));
+            distanceToTargetFromCameraCenter = Vector2.Distance(new Vector2(Screen.width / 2f, Screen.height / 2f), Camera.main.WorldToScreenPoint(currentTarget.transform.position));
 		}
 		else
 		{
@@ -339,8 +339,8 @@ public class Controls : MonoBehaviour
                     // autocannon against a lower class, and the missile against a higher class,
                     // compared by enum order.
                     if (currentTarget != null && ((currentTarget.Stuff.ShipClass == playerShipClass && weapon.Type == WeaponTypeEnum.Laser)
-                        || (((int)currentTarget.Stuff.ShipClass) < (int)playerShipClass && weapon.Type == WeaponTypeEnum.Autocannon)
-                        || (((int)currentTarget.Stuff.ShipClass) > (int)playerShipClass && weapon.Type == WeaponTypeEnum.Missile)))
+                        || (currentTarget.Stuff.ShipClass < playerShipClass && weapon.Type == WeaponTypeEnum.Autocannon)
+                        || (currentTarget.Stuff.ShipClass > playerShipClass && weapon.Type == WeaponTypeEnum.Missile)))
                     {
                         GUILayout.Box(string.Empty, "recommendetWeapon", GUILayout.Height(weaponButtonSize));
                     }

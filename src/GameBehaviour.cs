@@ -50,7 +50,7 @@ public class GameBehaviour : MonoBehaviour
 
         if (GameInfo.Instance.GameType == GameInfo.GameTypeEnum.Survival)
         {
-            CurrentLevelClass = gameObject.AddComponent<GameSurvival>() as LevelClass;
+            CurrentLevelClass = gameObject.AddComponent<GameSurvival>();
         }
         else
         {

@@ -158,8 +158,7 @@ public class GameSurvival : LevelClass
     protected override void FixedUpdate()
     {
         base.FixedUpdate();
-        var gs = GameBehaviour.Instance.GameStatus;
-        if (gs != GameBehaviour.GameStatusEnum.Play) return;
+        if (GameBehaviour.Instance.GameStatus != GameBehaviour.GameStatusEnum.Play) return;
 
         foreach (var mob in mobs)
         {

@@ -45,8 +45,7 @@ public class Level10 : LevelClass {
         rocket.speed = 30;
         rocket.agility = 0.3f;
         
-        var skillStuff = Database.Instance.GetObjectByType(ActiveObjectsEnum.Missile);
-        rocket.Stuff = skillStuff;
+        rocket.Stuff = Database.Instance.GetObjectByType(ActiveObjectsEnum.Missile);
         rocket.Armor = rocket.Stuff.MaxArmor;
         rocket.MaxArmor = rocket.Stuff.MaxArmor;
         // A large blast radius, compared with 5 for the missiles that hit the station in Level12.

@@ -216,8 +216,7 @@ public class Level12 : LevelClass {
         // damaging much around it.
         rocket.agility = 1.3f;
         
-        var skillStuff = Database.Instance.GetObjectByType(ActiveObjectsEnum.Missile);
-        rocket.Stuff = skillStuff;
+        rocket.Stuff = Database.Instance.GetObjectByType(ActiveObjectsEnum.Missile);
         rocket.Armor = rocket.Stuff.MaxArmor;
         rocket.MaxArmor = rocket.Stuff.MaxArmor;
         rocket.ExplosionRange = 5;

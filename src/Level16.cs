@@ -209,7 +209,7 @@ public class Level16 : LevelClass {
 				r.material.SetFloat ("_active", diff);
 			}
 			// The camera shakes while the player is inside the explosion's current radius.
-			if (Vector3.Distance(GameBehaviour.Instance.PlayerShip.transform.position, expl.transform.position) < expl.transform.localScale.y*1.0f) {
+			if (Vector3.Distance(GameBehaviour.Instance.PlayerShip.transform.position, expl.transform.position) < expl.transform.localScale.y) {
 				Controls.instance.Shake();
 			}
 			yield return new WaitForSeconds(Time.deltaTime);

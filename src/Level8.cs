@@ -23,7 +23,7 @@ public class Level8 : LevelClass
 		base.Start ();
 		// The player circles each marker after reaching it instead of stopping there.
 		OrbitOnMarkers = true;
-		bombPrefab = Resources.Load(string.Format("_Bundle/LevelsBundle/Models/ActiveObjects/simple_bomb/simple_bomb"), typeof(GameObject)) as GameObject;
+		bombPrefab = Resources.Load("_Bundle/LevelsBundle/Models/ActiveObjects/simple_bomb/simple_bomb", typeof(GameObject)) as GameObject;
 		player.SelectWeapon(0);
 		bombs = new List<HugeMissile>();
 		mobs = new List<Mob>();

@@ -154,8 +154,7 @@ public class Ship : MonoBehaviour
 			weapon.Damage = this.ActualDPS*weapon.Cooldown;
 			if (weapon.Type == WeaponTypeEnum.Missile)
 			{
-				var preWDamage = weapon.Damage / gunsCount;
-				weapon.Damage = preWDamage;
+				weapon.Damage /= gunsCount;
 			}
 		}
 		this.LoadWeapons(this.CurrentWeapon.Type);
@@ -273,7 +272,7 @@ public class Ship : MonoBehaviour
 	{
         if (this.isInWarp) return;
         if (nextFireTime > Time.timeSinceLevelLoad) return;
-		FireAnimation(target, (Ship)null, hitdelta);
+		FireAnimation(target, null, hitdelta);
         nextFireTime = Time.timeSinceLevelLoad + CurrentWeapon.Cooldown;
 
         this.prewCooldownTime = CurrentWeapon.Cooldown;
@@ -297,8 +296,6 @@ public class Ship : MonoBehaviour
         if (type == WeaponTypeEnum.Charger || Armor <= 0)
             return;
 
-
-		var preDamage = damage;
 
         // laser vs same class / other class
         if (type == WeaponTypeEnum.Laser)
@@ -348,10 +345,10 @@ public class Ship : MonoBehaviour
 
 		
         // Damage beyond the shield carries on into armor.
-        Shield = (float)(Shield - damage);
+        Shield = Shield - damage;
         if (Shield < 0)
         {
-            Armor = (float)(Armor + Shield);
+            Armor = Armor + Shield;
             Shield = 0;
         }
         if (Armor <= 0)

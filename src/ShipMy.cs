@@ -242,9 +242,8 @@ public class ShipMy : Ship
 
     Transform TrueRayAlign()
     {
-        Transform hitObject = null;
         // On a 1080 px tall screen this is a 54 px radius, a 108 px square at the center.
-        hitObject = GetShipInCenter(Screen.height/20f);
+        Transform hitObject = GetShipInCenter(Screen.height/20f);
         if (hitObject != null)
         {
             var hitinfo = new RaycastHit();
