@@ -214,14 +214,11 @@ public class GameGUI : MonoBehaviour
         if (DalriVex.Center.SGPromo.IsShowingBanner)
             return;
 
-		// Any status other than the first enum value means the game has ended, and only the end
-		// window is drawn.
-		int gStatus = (int)GameBehaviour.Instance.GameStatus;
-			
 		GUI.skin = skin;
 		OptionsBehaviour.CheckFonts();
 		
-		if (gStatus != 0)
+		// Any status other than Play means the game has ended, and only the end window is drawn.
+		if (GameBehaviour.Instance.GameStatus != GameBehaviour.GameStatusEnum.Play)
 		{
 			DrawWindow();
 			LoadSceneManager.DrawProgressbar();
@@ -288,15 +285,15 @@ public class GameGUI : MonoBehaviour
 				// The icon height is the panel size over 1.61 and its top sits panel size over
 				// 3.22 above the ship, so the icon is centred vertically on the ship's screen
 				// point.
-				GUI.DrawTexture(new Rect(x, ship.ScreenPos.y - shipPanelSize/(3.22f * 1), shipPanelSize, (shipPanelSize/(1.61f * 1))), shipIconEnemy);
+				GUI.DrawTexture(new Rect(x, ship.ScreenPos.y - shipPanelSize/3.22f, shipPanelSize, shipPanelSize/1.61f), shipIconEnemy);
 			} 
 			else if (ship.Team == ShipTeamEnum.Ally) 
 			{
-				GUI.DrawTexture(new Rect(x, ship.ScreenPos.y - shipPanelSize/(3.22f * 1), shipPanelSize, (shipPanelSize/(1.61f * 1))), shipIconAlly);
+				GUI.DrawTexture(new Rect(x, ship.ScreenPos.y - shipPanelSize/3.22f, shipPanelSize, shipPanelSize/1.61f), shipIconAlly);
 			}
 			else
 			{
-				GUI.DrawTexture(new Rect(x, ship.ScreenPos.y - shipPanelSize/(3.22f * 1), shipPanelSize, (shipPanelSize/(1.61f * 1))), shipIconNone);
+				GUI.DrawTexture(new Rect(x, ship.ScreenPos.y - shipPanelSize/3.22f, shipPanelSize, shipPanelSize/1.61f), shipIconNone);
 			}
 			
 			if (ship.Stuff.ShipClass != ShipClassEnum.None)
